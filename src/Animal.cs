@@ -65,6 +65,7 @@ public class Animal : MonoBehaviour
         // This value is not read anywhere in the code shown.
         playerEnergy = 50;
         isDied = false;
+        isFirstTime = true;
         sound = GetComponent<AudioSource>();
         
         
@@ -100,7 +101,7 @@ public class Animal : MonoBehaviour
                        // when close, since LookRotation would tilt them toward the target.
                        if (isCroco) {
                             transform.position = new Vector3(transform.position.x, yPosition, transform.position.z);
-                            transform.rotation = Quaternion.Euler(new Vector3(0,transform.rotation.y,transform.rotation.z));
+                            transform.rotation = Quaternion.Euler(new Vector3(0,transform.eulerAngles.y,transform.eulerAngles.z));
                         }
                     }
                 }

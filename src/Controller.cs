@@ -404,8 +404,8 @@ public class Controller : MonoBehaviour
 			resumeBtnObj.SetActive(false);
 			showFeedBackBtn();
 			Debug.Log("Current Level "+GameManager.Instance.currentLevel);
-			// currentLevel is already incremented, so 5 here means the level just won was index 4.
-			if(GameManager.Instance.currentLevel == 5){
+			// currentLevel is already incremented, so 6 here means the last level, 5, was just won.
+			if(GameManager.Instance.currentLevel == 6){
 				nextLevelBtn.SetActive(false);
 				SupportUsBtn.SetActive(true);
 			}

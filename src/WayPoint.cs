@@ -66,10 +66,10 @@ public class WayPoint : MonoBehaviour
             transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * dampingLook);
             if (!character.isGrounded)
             {
-                // This changes only the local difference, which is not applied to any movement
-                // afterwards.
+                // Pulls the move toward the ground while airborne.
                 difference.y -= 20 * Time.deltaTime;//Gravity
             }
+            character.Move(difference.normalized * patrolSpeed * Time.deltaTime);
 
         }
 
