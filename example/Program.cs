@@ -113,7 +113,7 @@ public static class Level
         var controller = Blank("Controller").AddComponent<Controller>();
         controller.storyCamera = Blank("StoryCamera");
         controller.cameraDest = Blank("CameraDest", true, -20);
-        controller.winCheckpoint = Blank("WinCheckpoint");
+        controller.winCheckpoint = Blank("WinCheckpoint", false);
         controller.helpDialog = Blank("HelpDialog");
         controller.playerAnim = Blank("PlayerAnim");
         controller.playerAnim.AddComponent<Animation>();

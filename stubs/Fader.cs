@@ -11,7 +11,6 @@ public class Fader : MonoBehaviour
     static Fader instance;
     readonly Queue<IEnumerator> steps = new Queue<IEnumerator>();
     bool running;
-    Color color;
 
     // Made on first use and kept across scene loads.
     public static Fader Instance
@@ -28,7 +27,7 @@ public class Fader : MonoBehaviour
         }
     }
 
-    public Fader SetColor(Color value) => Queue(0, () => color = value, null);
+    public Fader SetColor(Color value) => Queue(0, null, null);
     public Fader FadeIn(float time) => Queue(time, null, null);
     public Fader FadeOut(float time) => Queue(time, null, null);
     // Fades the object out of sight; it is inactive at the end.

@@ -221,7 +221,7 @@ namespace UnityEngine
         public Quaternion rotation = Quaternion.identity;
         // No hierarchy here, so local and world space are the same.
         public Vector3 localPosition { get => position; set => position = value; }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public void Translate(float x, float y, float z) => position += rotation * new Vector3(x, y, z);
         public void LookAt(Transform target) => rotation = Quaternion.LookRotation(target.position - position);
     }

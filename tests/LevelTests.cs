@@ -28,6 +28,13 @@ public class LevelTests
     static GameObject Find(string name) => GameObject.Find(name);
     static int Played(string name) => Find(name).GetComponent<AudioSource>().played.Count;
     static Collider Other() => new GameObject("Rock").AddComponent<Collider>();
+    void Send(string message, object value = null) => controller.gameObject.SendMessage(message, value);
+
+    static void Win()
+    {
+        game.NumOfEnemiesHit = 20;
+        Run(3.5f);
+    }
 
     [Fact]
     public void LevelStartSetsTheLevelUpAndRunsTheIntro()
@@ -42,7 +49,7 @@ public class LevelTests
         Assert.False(controller.helpDialog.activeSelf);
         Assert.Equal(-900, controller.helpDialog.transform.position.y, 2);
         controller.showHelpScreen();
-        Assert.False(controller.helpScreenScene.activeSelf);
+        Assert.False(controller.helpScreenScene.activeSelf || controller.winCheckpoint.activeSelf);
         Run(4);
         Assert.False(camera.activeSelf);
         Assert.Equal(-20, camera.transform.position.z, 2);
@@ -82,7 +89,7 @@ public class LevelTests
         Assert.NotNull(Find("GameOverText"));
         Assert.Null(Find("WinText"));
         Assert.Equal(0, Time.timeScale);
-        controller.gameObject.SendMessage("resetFinalDialog");
+        Send("resetFinalDialog");
         Assert.NotNull(Find("WinText"));
     }
 
@@ -97,6 +104,7 @@ public class LevelTests
         game.NumOfEnemiesHit = 3;
         Run(3.5f);
         Assert.Equal(1, Played("WinSound"));
+        Assert.True(controller.RateUsBtn.activeSelf);
         Assert.True(controller.winCheckpoint.activeSelf);
         Assert.Equal((1, 2), (game.currentLevel, PlayerPrefs.GetInt("trackcounter")));
         Assert.NotNull(Find("DialogBox"));
@@ -104,32 +112,29 @@ public class LevelTests
     }
 
     [Theory]
-    [InlineData(0, true, true)]
-    [InlineData(4, false, true)]
-    [InlineData(5, false, false)]
-    public void WinDialogHidesRateUsFromLevelTwoAndNextAfterTheLastLevel(int level, bool rateUs, bool next)
+    [InlineData(4, true)]
+    [InlineData(5, false)]
+    public void WinDialogHidesRateUsFromLevelTwoAndNextAfterTheLastLevel(int level, bool next)
     {
         Load(level);
         Run(0.1f);
-        game.NumOfEnemiesHit = 20;
-        Run(3.5f);
-        Assert.Equal(rateUs, controller.RateUsBtn.activeSelf);
+        Win();
+        Assert.False(controller.RateUsBtn.activeSelf);
         Assert.Equal(next, Find("NextButton") != null);
         Assert.Equal(!next, controller.SupportUsBtn.activeSelf);
     }
 
     [Theory]
-    [InlineData(0, 1, 2)]
-    [InlineData(0, 3, 3)]
-    [InlineData(5, 6, 6)]
-    public void WinRaisesTheUnlockCounterOnlyBelowSixAndWhenTheLevelReachedIt(int level, int stored, int expected)
+    [InlineData(0, 3)]
+    [InlineData(5, 6)]
+    public void WinLeavesTheUnlockCounterAtSixOrWhenItIsAheadOfTheLevel(int level, int stored)
     {
         Load(level);
         Run(0.1f);
         PlayerPrefs.SetInt("trackcounter", stored);
         game.NumOfEnemiesHit = 20;
         Run(0.1f);
-        Assert.Equal(expected, PlayerPrefs.GetInt("trackcounter"));
+        Assert.Equal(stored, PlayerPrefs.GetInt("trackcounter"));
     }
 
     [Fact]
@@ -157,14 +162,12 @@ public class LevelTests
     {
         Load(0);
         Run(0.1f);
-        game.NumOfEnemiesHit = 3;
-        Run(3.5f);
+        Win();
         controller.replayBtn();
         Assert.Equal((0, 2, 1f), (game.currentLevel, Application.loadedLevel, Time.timeScale));
         controller = Find("Controller").GetComponent<Controller>();
         Run(0.1f);
-        game.NumOfEnemiesHit = 3;
-        Run(3.5f);
+        Win();
         controller.NextBtn();
         Assert.Equal(3, Application.loadedLevel);
         Run(0.1f);
@@ -179,21 +182,20 @@ public class LevelTests
     {
         Load(1);
         Run(0.1f);
-        var buttons = controller.gameObject;
-        buttons.SendMessage("AccelDown");
-        buttons.SendMessage("BreakDown");
+        Send("AccelDown");
+        Send("BreakDown");
         Assert.True(controller.isAccelEnabled && controller.isBreakEnabled);
-        buttons.SendMessage("AccelUp");
-        buttons.SendMessage("BreakUp");
+        Send("AccelUp");
+        Send("BreakUp");
         Assert.False(controller.isAccelEnabled || controller.isBreakEnabled);
-        buttons.SendMessage("DriveForward");
+        Send("DriveForward");
         Run(0.6f);
         Assert.False(controller.isDriveEnabled);
         Assert.Equal(-0.53f, Find("Nob").transform.position.y, 3);
-        buttons.SendMessage("DriveForward");
+        Send("DriveForward");
         Run(0.6f);
         Assert.Equal(0.28f, Find("Nob").transform.position.y, 3);
-        buttons.SendMessage("DriveBack");
+        Send("DriveBack");
         Assert.False(controller.isDriveEnabled);
     }
 
@@ -206,8 +208,7 @@ public class LevelTests
         Run(0.1f);
         if (paused) game.pauseStatus = true;
         else game.gameoverStatus = true;
-        foreach (var button in new[] { "AccelDown", "BreakDown", "DriveForward", "SetCurrentCamera" })
-            controller.gameObject.SendMessage(button);
+        foreach (var button in new[] { "AccelDown", "BreakDown", "DriveForward", "SetCurrentCamera" }) Send(button);
         Assert.Equal((false, false, true, 1), (controller.isAccelEnabled, controller.isBreakEnabled, controller.isDriveEnabled, game.currentCamera));
     }
 
@@ -217,11 +218,11 @@ public class LevelTests
         Load(1);
         Run(0.1f);
         GameObject[] cameras = controller.cameraArray;
-        controller.gameObject.SendMessage("SetCurrentCamera");
+        Send("SetCurrentCamera");
         Assert.True(cameras[0].GetComponent<Camera>().enabled);
         Assert.False(cameras[1].GetComponent<Camera>().enabled);
         Assert.Equal(-8, controller.dashBoard.transform.position.x);
-        controller.gameObject.SendMessage("SetCurrentCamera");
+        Send("SetCurrentCamera");
         Assert.False(cameras[0].GetComponent<Camera>().enabled);
         Assert.True(cameras[1].GetComponent<Camera>().enabled);
         Assert.Equal(0, controller.dashBoard.transform.position.x);
@@ -233,14 +234,14 @@ public class LevelTests
         Load(1);
         Run(0.1f);
         var help = Find("HelpDialog2");
-        controller.gameObject.SendMessage("loadBoxes", 1);
-        controller.gameObject.SendMessage("loadBoxes", 2);
+        Send("loadBoxes", 1);
+        Send("loadBoxes", 2);
         Run(0.6f);
         Assert.Null(Find("Box1"));
         Assert.Equal(2, Played("BoxSound"));
         Assert.Equal(0, help.transform.position.y);
         game.startTimer = false;
-        controller.gameObject.SendMessage("loadBoxes", 3);
+        Send("loadBoxes", 3);
         Run(0.6f);
         Assert.Equal(0.93f, help.transform.position.y, 2);
         Run(2);
@@ -256,8 +257,8 @@ public class LevelTests
         Run(0.1f);
         GameObject help = Find("HelpDialog1"), boxes = Find("Boxes"), note = Find("Pin");
         game.pauseStatus = true;
-        controller.gameObject.SendMessage("hideHelpScreen");
-        controller.gameObject.SendMessage("showNotification", note);
+        Send("hideHelpScreen");
+        Send("showNotification", note);
         Run(1.7f);
         Assert.False(game.pauseStatus);
         Assert.Equal(-8.7f, Find("HelpScreen").transform.position.x, 2);
@@ -268,7 +269,7 @@ public class LevelTests
         Assert.Equal(-8, note.transform.position.x, 2);
         game.selectedMode = 1;
         game.startTimer = false;
-        controller.gameObject.SendMessage("hideHelpScreen");
+        Send("hideHelpScreen");
         Assert.True(game.startTimer);
         Assert.False(boxes.activeSelf);
     }
@@ -291,7 +292,7 @@ public class LevelTests
     {
         Load(1);
         var pin = Find("Pin");
-        controller.gameObject.SendMessage("levelMapIndicator");
+        Send("levelMapIndicator");
         Run(0.5f);
         Assert.Equal(1.4f, pin.transform.localScale.x, 1);
         Run(1.1f);
