@@ -27,17 +27,17 @@ public class Fader : MonoBehaviour
         }
     }
 
-    public Fader SetColor(Color value) => Queue(0, null, null);
-    public Fader FadeIn(float time) => Queue(time, null, null);
-    public Fader FadeOut(float time) => Queue(time, null, null);
+    public Fader SetColor(Color value) => Add(0, null, null);
+    public Fader FadeIn(float time) => Add(time, null, null);
+    public Fader FadeOut(float time) => Add(time, null, null);
     // Fades the object out of sight; it is inactive at the end.
-    public Fader FadeIn(GameObject target, float time) => Queue(time, null, () => target.SetActive(false));
+    public Fader FadeIn(GameObject target, float time) => Add(time, null, () => target.SetActive(false));
     // Brings the object into sight; it is active at once.
-    public Fader FadeOut(GameObject target, float time) => Queue(time, () => target.SetActive(true), null);
-    public Fader StartCoroutine(MonoBehaviour owner, string methodName) => Queue(0, () => owner.StartCoroutine(methodName), null);
-    public Fader StartCoroutine(MonoBehaviour owner, IEnumerator routine) => Queue(0, () => owner.StartCoroutine(routine), null);
+    public Fader FadeOut(GameObject target, float time) => Add(time, () => target.SetActive(true), null);
+    public Fader StartCoroutine(MonoBehaviour owner, string methodName) => Add(0, () => owner.StartCoroutine(methodName), null);
+    public Fader StartCoroutine(MonoBehaviour owner, IEnumerator routine) => Add(0, () => owner.StartCoroutine(routine), null);
 
-    Fader Queue(float time, Action first, Action last)
+    Fader Add(float time, Action first, Action last)
     {
         steps.Enqueue(Step(time, first, last));
         if (!running) StartCoroutine(Run());

@@ -43,7 +43,7 @@ public class iTween : MonoBehaviour
     IEnumerator Run()
     {
         float start = Time.time + Number("delay", 0), time = Number("time", 1);
-        yield return new WaitForSeconds(start - Time.time);
+        yield return new WaitForSeconds(Number("delay", 0));
         Vector3 from = Value, to = args[scale ? "scale" : "position"] is Vector3 given ? given : new Vector3(Number("x", from.x), Number("y", from.y), from.z);
         while (true)
         {
