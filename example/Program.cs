@@ -32,7 +32,7 @@ public static class Level
     public static void Load(int level)
     {
         GameManager.Instance.currentLevel = level;
-        for (int scene = 2; scene <= 7; scene++) Engine.scenes[scene] = () => Build();
+        for (int scene = 2; scene <= 7; scene++) Engine.scenes[scene] = Build;
         Application.LoadLevel(level + 2);
     }
 
@@ -68,7 +68,7 @@ public static class Level
         return animal;
     }
 
-    public static Controller Build()
+    public static void Build()
     {
         Blank("LockInApps").AddComponent<LockInApps>();
         Blank("Music").AddComponent<BgSoundController>();
@@ -124,6 +124,5 @@ public static class Level
         controller.SupportUsBtn = Blank("SupportUsBtn", false);
         controller.cameraArray = new[] { Blank("Camera1"), Blank("Camera2") };
         foreach (var view in controller.cameraArray) view.AddComponent<Camera>();
-        return controller;
     }
 }
