@@ -132,12 +132,12 @@ public class Animal : MonoBehaviour
                     }
                     else {
                         transform.LookAt(Player);
-                        StartCoroutine(showBlood());
                         GetComponent<Animation>().Play(attackAnim);
                         currentState = 1;
 
                         isReached = true;
                         GameManager.Instance.PlayerHealth = GameManager.Instance.PlayerHealth - enemyDamage;
+                        StartCoroutine(showBlood());
                         Debug.Log("Player health " + GameManager.Instance.PlayerHealth);
                         sound.PlayOneShot(attackSound);
                         Debug.Log("player heath" + GameManager.Instance.PlayerHealth);
@@ -217,7 +217,7 @@ public class Animal : MonoBehaviour
     {
         Debug.Log("Shoot action called !");
         // Nothing is done after the wait, so the delay does not space out later shots.
-        GameObject enemyBullet = (GameObject)Instantiate(bullet, target.position, Quaternion.LookRotation(target.position));
+        GameObject enemyBullet = (GameObject)Instantiate(bullet, target.position, Quaternion.LookRotation(target.position - transform.position));
         yield return new WaitForSeconds(UnityEngine.Random.Range(shotDelay,shotDelay+2f));
     }
  }

@@ -100,7 +100,7 @@ public class Controller : MonoBehaviour
 		Debug.Log("player heath"+GameManager.Instance.PlayerHealth);
 	
 		// One flag guards both loss paths in Update, so death and a tourist kill start gameOver at
-		// most once per load; IsWinFirstTime guards the win path on its own.
+		// most once per load; IsWinFirstTime guards the win path, and each ending blocks the other.
 		IsFirstTime = true;
 		IsWinFirstTime = true;
 		GameManager.Instance.NumOfEnemiesHit=0;
@@ -193,9 +193,9 @@ public class Controller : MonoBehaviour
 	bool isCameraCompleted;
 	void Update ()
 	{
-		// Loss and win checks are independent, so a frame where health hits 0 and hits pass the
-		// threshold can start both gameOver and gameWin.
-		if(GameManager.Instance.PlayerHealth <= 0 && IsFirstTime)
+		// Only the first ending counts: a loss blocks the win and a win blocks the loss, also in
+		// the same frame, where the loss is checked first.
+		if(GameManager.Instance.PlayerHealth <= 0 && IsFirstTime && IsWinFirstTime)
 		{
 			
 			IsFirstTime=false;
@@ -203,7 +203,7 @@ public class Controller : MonoBehaviour
 			StartCoroutine(gameOver())  ;
 			Debug.Log("Game is over player heatlh!");
 				}
-		if(GameManager.Instance.isTouristKilled && IsFirstTime)
+		if(GameManager.Instance.isTouristKilled && IsFirstTime && IsWinFirstTime)
 		{
 			
 			IsFirstTime=false;
@@ -212,7 +212,7 @@ public class Controller : MonoBehaviour
 		}
 		
 		// Hits must exceed the threshold; with LevelThreshold 5 the win fires on the 6th hit.
-		if(GameManager.Instance.NumOfEnemiesHit > GameManager.Instance.LevelThreshold  && IsWinFirstTime)
+		if(GameManager.Instance.NumOfEnemiesHit > GameManager.Instance.LevelThreshold  && IsWinFirstTime && IsFirstTime)
 		{
 			
 			IsWinFirstTime=false;
@@ -384,8 +384,9 @@ public class Controller : MonoBehaviour
 	}
 	
 	void showDialog(){
-		// Each status hides the texts that do not belong to it; the dialog objects are shared by
-		// all three states.
+		// All texts and the next button are turned on first, and each status hides the ones that
+		// do not belong to it; the dialog objects are shared by all three states.
+		resetFinalDialog();
 		if(gameStatus == "gameover"){
 			//gameover dialog
 			gameOverText.SetActive(true);
@@ -433,7 +434,7 @@ public class Controller : MonoBehaviour
 	public void showFeedBackBtn(){
 		
 		if(GameManager.Instance.currentLevel>=2){
-		RateUsBtn.SetActive (false);
+		RateUsBtn.SetActive (true);
 		}
 		
 	}

@@ -83,14 +83,14 @@ public class LevelTests
         Run(0.1f);
         if (touristKilled) game.isTouristKilled = true;
         else game.PlayerHealth = 0;
+        game.NumOfEnemiesHit = 20;
         Run(2.5f);
+        Assert.Equal((0, 1), (Played("WinSound"), game.currentLevel));
         Assert.Equal(touristKilled ? null : "Death", controller.playerAnim.GetComponent<Animation>().playing);
         Assert.Equal(1, Played("GameOverSound"));
         Assert.NotNull(Find("GameOverText"));
         Assert.Null(Find("WinText"));
         Assert.Equal(0, Time.timeScale);
-        Send("resetFinalDialog");
-        Assert.NotNull(Find("WinText"));
     }
 
     [Fact]
@@ -102,8 +102,10 @@ public class LevelTests
         Run(0.1f);
         Assert.Equal(0, Played("WinSound"));
         game.NumOfEnemiesHit = 3;
-        Run(3.5f);
-        Assert.Equal(1, Played("WinSound"));
+        Run(0.1f);
+        game.PlayerHealth = 0;
+        Run(3.4f);
+        Assert.Equal((1, 0), (Played("WinSound"), Played("GameOverSound")));
         Assert.True(controller.RateUsBtn.activeSelf);
         Assert.True(controller.winCheckpoint.activeSelf);
         Assert.Equal((1, 2), (game.currentLevel, PlayerPrefs.GetInt("trackcounter")));
@@ -114,12 +116,12 @@ public class LevelTests
     [Theory]
     [InlineData(4, true)]
     [InlineData(5, false)]
-    public void WinDialogHidesRateUsFromLevelTwoAndNextAfterTheLastLevel(int level, bool next)
+    public void WinDialogShowsRateUsFromLevelTwoAndHidesNextAfterTheLastLevel(int level, bool next)
     {
         Load(level);
         Run(0.1f);
         Win();
-        Assert.False(controller.RateUsBtn.activeSelf);
+        Assert.True(controller.RateUsBtn.activeSelf);
         Assert.Equal(next, Find("NextButton") != null);
         Assert.Equal(!next, controller.SupportUsBtn.activeSelf);
     }
@@ -155,6 +157,9 @@ public class LevelTests
         Assert.Equal(1, Time.timeScale);
         Assert.False(dialog.activeSelf);
         Assert.Equal(-1000, dialog.transform.position.x);
+        Win();
+        Assert.NotNull(Find("WinText"));
+        Assert.NotNull(Find("NextButton"));
     }
 
     [Fact]
@@ -316,7 +321,7 @@ public class LevelTests
         Assert.Equal(7, held.transform.position.z);
         Run(1);
         Assert.Equal(30, game.PlayerHealth);
-        Assert.Equal(40, Find("HealthSlider").GetComponent<EnergyBar>().valueCurrent);
+        Assert.Equal(30, Find("HealthSlider").GetComponent<EnergyBar>().valueCurrent);
     }
 
     [Fact]
