@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class Animal : MonoBehaviour
 {
-    bool isRnage;
+    bool isInRange;
     int currentState;
     public float shotDelay=0.5f;
     public float speed = 2f;
@@ -95,7 +95,7 @@ public class Animal : MonoBehaviour
                 else {
                     transform.Translate(0, 0, speed * Time.deltaTime);
                     transform.rotation = Quaternion.LookRotation(target.position - transform.position);
-                    if (isRnage)
+                    if (isInRange)
                     {
                        // Crocodiles are pinned to their starting height and kept from pitching
                        // when close, since LookRotation would tilt them toward the target.
@@ -116,7 +116,7 @@ public class Animal : MonoBehaviour
             }
             if ((target.position - myTransform.position).magnitude < rangeDistance)
             {
-                isRnage = true;
+                isInRange = true;
                 Debug.Log("freeze");
                 // isReached blocks further damage until showBlood clears it about one second
                 // later, so a player in range loses enemyDamage roughly once per second.
@@ -155,7 +155,7 @@ public class Animal : MonoBehaviour
                 gameObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
                 Player.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
 
-                isRnage = false;
+                isInRange = false;
                 currentState = 0;
                 Debug.Log("Nothing detected ..!");
                 isTextureEnabled = false;
