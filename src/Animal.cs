@@ -62,7 +62,7 @@ public class Animal : MonoBehaviour
         {
             target = Player.transform;
         }
-        // This value is not read anywhere in the code shown.
+        // This value is not read anywhere.
         playerEnergy = 50;
         isDied = false;
         isFirstTime = true;
@@ -217,7 +217,7 @@ public class Animal : MonoBehaviour
     {
         Debug.Log("Shoot action called !");
         // Nothing is done after the wait, so the delay does not space out later shots.
-        GameObject enemyBullet = (GameObject)Instantiate(bullet, target.position, Quaternion.LookRotation(target.position - transform.position));
+        Instantiate(bullet, target.position, Quaternion.LookRotation(target.position - transform.position));
         yield return new WaitForSeconds(UnityEngine.Random.Range(shotDelay,shotDelay+2f));
     }
  }
